@@ -64,7 +64,7 @@ public class MainForm : Form
         RestClient client = new RestClient();
         var request = new RestRequest("http://localhost:11434/api/generate", Method.Post);
         request.AddHeader("Content-Type", "application/json");
-        request.AddJsonBody(new { model = "llama3.2", prompt = prompt });
+        request.AddJsonBody(new { model = "llama3.2", prompt = prompt, stream = false });
 
         var response = await client.ExecuteAsync(request);
         if (!response.IsSuccessful)
