@@ -1,5 +1,6 @@
 using System;
 using System.Data.SQLite;
+using System.Drawing;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
@@ -14,16 +15,16 @@ public class MainForm : Form
     public MainForm()
     {
         Text = "RAG AI Assistant (Ollama + SQLite)";
-        Size = new System.Drawing.Size(600, 400);
+        Size = new Size(600, 400);
 
-        inputTextBox = new TextBox { Location = new System.Drawing.Point(20, 20), Width = 400 };
+        inputTextBox = new TextBox { Location = new Point(20, 20), Width = 400 };
         Controls.Add(inputTextBox);
 
-        askButton = new Button { Text = "Ask", Location = new System.Drawing.Point(440, 18), Width = 100 };
+        askButton = new Button { Text = "Ask", Location = new Point(440, 18), Width = 100 };
         askButton.Click += AskButton_Click;
         Controls.Add(askButton);
 
-        outputTextBox = new TextBox { Location = new System.Drawing.Point(20, 60), Width = 520, Height = 250, Multiline = true, ScrollBars = ScrollBars.Vertical };
+        outputTextBox = new TextBox { Location = new Point(20, 60), Width = 520, Height = 250, Multiline = true, ScrollBars = ScrollBars.Vertical };
         Controls.Add(outputTextBox);
     }
 
